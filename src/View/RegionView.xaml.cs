@@ -1,0 +1,76 @@
+using QUAREFEN.Funkspiel.ViewModel;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace QUAREFEN.Funkspiel.View
+{
+    /// <summary>
+    /// Ein view für die Region.
+    /// </summary>
+    class RegionView : UserControl
+    {
+        public delegate void IsSelectingEventhandler(RegionViewModel region);
+        /// <summary>
+        /// Every RegionView subscribes to this static event in its constructor, so raising it
+        /// reaches all instances.
+        /// </summary>
+        public static event IsSelectingEventhandler IsSelecting;
+
+        private void OnIsSelecting()
+        {
+            if (IsSelecting != null)
+                IsSelecting(DataContext as RegionViewModel);
+        }
+
+        /// <summary>
+        /// Initialisiert eine neue Region.
+        /// </summary>
+        public RegionView()
+        {
+            IsSelecting += RegionView_IsSelecting;
+        }
+
+        /// <summary>
+        /// Bei Klick auf die Region wird diese an vorderste Position im RegionCollectionView geschoben.
+        /// </summary>
+        /// <param name="e">Die Ereignissargumente</param>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            // Order matters here. OnIsSelecting first resets every region, including this one, to
+            // unselected with ZIndex int.MinValue. Only then is this region raised and selected.
+            // Swapping the steps would undo the new selection.
+            OnIsSelecting();
+            var vm = DataContext as RegionViewModel;
+
+            Panel.SetZIndex(this, int.MaxValue);
+            vm.IsSelected = true;
+            Focus();
+        }
+
+        /// <summary>
+        /// Ruft OnMouseLeftButtonDown auf. Wird benutzt, wenn eine Bearbeitungsregion von der Region
+        /// RegionView unabhängig ist.
+        /// </summary>
+        /// <param name="e">Die Ereignissargumente</param>
+        public void ForwardMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            OnMouseLeftButtonDown(e);
+        }
+
+        /// <summary>
+        /// Passing null deselects every region and sends null to all listeners.
+        /// </summary>
+        public static void DeselectAll()
+        {
+            if (IsSelecting != null)
+                IsSelecting(null);
+        }
+
+        private void RegionView_IsSelecting(RegionViewModel region)
+        {
+            (DataContext as RegionViewModel).IsSelected = false;
+            Panel.SetZIndex(this, int.MinValue);
+        }
+    }
+}
