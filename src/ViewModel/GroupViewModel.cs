@@ -159,6 +159,14 @@ namespace QUAREFEN.Funkspiel.ViewModel
             }
         }
 
+        /// <summary>
+        /// Die Mitgliederliste folgt den Benutzern des Modells.
+        /// </summary>
+        private void Initialize()
+        {
+            Users = new UserRepositoryViewModel(Model.Users);
+        }
+
         public override string ToString()
         {
             return Name;

@@ -1,6 +1,4 @@
-using QUAREFEN.Funkspiel.Client.DataAccess;
 using QUAREFEN.Funkspiel.Client.Services;
-using QUAREFEN.Funkspiel.Client.ViewModel;
 using QUAREFEN.Funkspiel.Common;
 using System.Threading;
 
@@ -32,6 +30,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
         Shutdown = 11,                  // Abort, Warten auf Activation oder Online durch den Timer beendet, OnWindowsClosing(), nicht Thread2 !
         GatewayFailure = 12,            // Online, Activation wurde nicht erfolgreich, nicht Thread2 !
                                         // OnLoginWindowChangeState->OnConfigurationDone
+        CheckForNewVersion = 13,        // Startzustand, bevor Start() Gateway, Aktivierung und Update prüft
     }
 
 }

@@ -19,7 +19,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
     private string _Error;
     private string _AdornerText;
     private string _AdornerError;
-    private LoginState _State;
+    private LoginState _State = LoginState.CheckForNewVersion;
     private int _ProgressValue;
     private bool _AutoLogin;
     private bool isOnOtherServer = false;

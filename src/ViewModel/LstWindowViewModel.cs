@@ -10,7 +10,6 @@ using QUAREFEN.Funkspiel.Client.Services;
 using QUAREFEN.Funkspiel.Client.Configuration;
 using QUAREFEN.Funkspiel.Common;
 using QUAREFEN.Gateway.Service;
-using QUAREFEN.Updater;
 using QUAREFEN.Workspace;
 using QUAREFEN.Workspace.ViewModel;
 using System;

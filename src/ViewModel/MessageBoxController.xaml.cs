@@ -1,4 +1,3 @@
-using QUAREFEN.Funkspiel.Client.ViewModel;
 using System.Windows;
 
 

@@ -1,5 +1,4 @@
 using QUAREFEN.Funkspiel.Common;
-using QUAREFEN.Workspace.Common;
 using QUAREFEN.Workspace.ViewModel;
 
 namespace QUAREFEN.Funkspiel.ViewModel
