@@ -309,7 +309,7 @@ namespace QUAREFEN.Stubs
             var answers = new List<string>();
             var index = line.IndexOf(' ');
             var command = index < 0 ? line : line.Substring(0, index);
-            var parameters = Parse(index < 0 ? string.Empty : line.Substring(index + 1));
+            var parameters = QUAREFEN.Funkspiel.Common.TeamSpeak3Server.Parse(index < 0 ? string.Empty : line.Substring(index + 1));
 
             switch (command)
             {
@@ -420,52 +420,6 @@ namespace QUAREFEN.Stubs
             }
         }
 
-        /// <summary>
-        /// Zerlegt "a=1 b=x\sy" in Schlüssel und unmaskierte Werte (ServerQuery)
-        /// </summary>
-        private static Dictionary<string, string> Parse(string text)
-        {
-            var values = new Dictionary<string, string>();
-            foreach (var part in text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var index = part.IndexOf('=');
-                if (index < 0)
-                {
-                    values[part] = string.Empty;
-                    continue;
-                }
-
-                var value = part.Substring(index + 1);
-                var builder = new StringBuilder();
-                for (var i = 0; i < value.Length; i++)
-                {
-                    if (value[i] != '\\' || i + 1 == value.Length)
-                    {
-                        builder.Append(value[i]);
-                        continue;
-                    }
-
-                    i++;
-                    switch (value[i])
-                    {
-                        case 's': builder.Append(' '); break;
-                        case 'p': builder.Append('|'); break;
-                        case 'n': builder.Append('\n'); break;
-                        case 'r': builder.Append('\r'); break;
-                        case 't': builder.Append('\t'); break;
-                        case 'a': builder.Append('\a'); break;
-                        case 'b': builder.Append('\b'); break;
-                        case 'f': builder.Append('\f'); break;
-                        case 'v': builder.Append('\v'); break;
-                        default: builder.Append(value[i]); break;
-                    }
-                }
-
-                values[part.Substring(0, index)] = builder.ToString();
-            }
-
-            return values;
-        }
 
         /// <summary>
         /// Der Zustand einer Verbindung

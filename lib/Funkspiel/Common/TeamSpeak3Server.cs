@@ -166,7 +166,7 @@ namespace QUAREFEN.Funkspiel.Common
         /// <summary>
         /// Zerlegt "a=1 b=x\sy" in Schlüssel und unmaskierte Werte
         /// </summary>
-        private static Dictionary<string, string> Parse(string text)
+        internal static Dictionary<string, string> Parse(string text)
         {
             var values = new Dictionary<string, string>();
             foreach (var part in text.Split(' '))
