@@ -403,14 +403,11 @@ namespace QUAREFEN.Repository
         }
 
         /// <summary>
-        /// Gibt "IsLoading" der Modellliste als eigene Änderung weiter.
+        /// Gibt die Änderungen der Modellliste (etwa "IsLoading") als eigene weiter.
         /// </summary>
         private void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "IsLoading")
-            {
-                OnPropertyChanged("IsLoading");
-            }
+            OnPropertyChanged(e.PropertyName);
         }
 
         private void CollectionView_CurrentChanged(object sender, EventArgs e)

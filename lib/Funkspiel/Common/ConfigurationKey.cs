@@ -1,16 +1,14 @@
 namespace QUAREFEN.Funkspiel.Common
 {
     /// <summary>
-    /// Die Schlüssel der Konfiguration auf dem Server
+    /// Die Schlüssel der Konfiguration auf dem Server. Die Namen, unter denen die Aufrufer denselben
+    /// Wert schreiben und lesen (die Sounds), teilen sich ihren Wert.
     /// </summary>
     public enum ConfigurationKey
     {
         Alarm = 0,
-        DME_SND,
         Fms,
         FmsKey,
-        KeySound,
-        StateSound,
         HomePageCaption,
         HomePageText,
         IsSimpleRepository,
@@ -26,6 +24,9 @@ namespace QUAREFEN.Funkspiel.Common
         RespirationMaxFilling,
         RespirationMinConsumptionPerMinute,
         RespirationSaftyValue,
-        RespirationSound,
+        DME_SND = Alarm,
+        KeySound = FmsKey,
+        StateSound = Fms,
+        RespirationSound = Respiration,
     }
 }
