@@ -403,11 +403,15 @@ namespace QUAREFEN.Repository
         }
 
         /// <summary>
-        /// Gibt die Änderungen der Modellliste (etwa "IsLoading") als eigene weiter.
+        /// Gibt die Änderungen der Modellliste (etwa "IsLoading") als eigene weiter; "Count" und "Item[]"
+        /// meldet die Liste selbst, sobald ihre Einträge nachgezogen sind.
         /// </summary>
         private void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnPropertyChanged(e.PropertyName);
+            if (e.PropertyName != "Count" && e.PropertyName != "Item[]")
+            {
+                OnPropertyChanged(e.PropertyName);
+            }
         }
 
         private void CollectionView_CurrentChanged(object sender, EventArgs e)

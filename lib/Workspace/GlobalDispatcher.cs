@@ -71,10 +71,11 @@ namespace QUAREFEN.Workspace
         /// </summary>
         public static void InvokeIfRequired(Action action)
         {
-            if (InvokeRequired)
+            var dispatcher = Dispatcher;
+            if (dispatcher != null && !dispatcher.CheckAccess())
             {
                 // Invoke(Delegate, object[]): die Überladung mit Action fehlt in WindowsBase unter Mono.
-                Dispatcher.Invoke((Delegate)action);
+                dispatcher.Invoke((Delegate)action);
             }
             else
             {

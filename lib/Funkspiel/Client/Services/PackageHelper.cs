@@ -11,27 +11,27 @@ namespace QUAREFEN.Funkspiel.Client.Services
     {
         public static bool IsWeatherEnabled
         {
-            get { return Package != null && Package.IsWeatherEnabled; }
+            get { return Package?.IsWeatherEnabled == true; }
         }
 
         public static bool IsBackUpEnabled
         {
-            get { return Package != null && Package.Backups > 0; }
+            get { return Package?.Backups > 0; }
         }
 
         public static bool IsRespirationEnabled
         {
-            get { return Package != null && Package.IsRespirationEnabled; }
+            get { return Package?.IsRespirationEnabled == true; }
         }
 
         public static bool IsDME2Enabled
         {
-            get { return Package != null && Package.IsDME2Enabled; }
+            get { return Package?.IsDME2Enabled == true; }
         }
 
         public static bool IsSaveMissionsEnabled
         {
-            get { return Package != null && Package.IsSaveMissionsEnabled; }
+            get { return Package?.IsSaveMissionsEnabled == true; }
         }
 
         /// <summary>
