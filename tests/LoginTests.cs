@@ -46,6 +46,30 @@ namespace QUAREFEN.Funkspiel.Tests
             }
         }
 
+        [Fact]
+        public void StartStopsAtAnOfflineGatewayWithItsMessage()
+        {
+            var viewModel = new LoginViewModel();
+            var errorShown = new ManualResetEventSlim();
+            viewModel.PropertyChanged += (sender, e) => { if (e.PropertyName == "AdornerError") errorShown.Set(); };
+            GatewayServer.Instance.Message = "Wartung";
+            GameServer.Instance.Stop();
+
+            try
+            {
+                viewModel.Start();
+
+                Assert.True(errorShown.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(LoginState.GatewayFailure, viewModel.State);
+                Assert.Equal("Wartung", viewModel.AdornerError);
+            }
+            finally
+            {
+                GameServer.Instance.Start();
+                GatewayServer.Instance.Message = null;
+            }
+        }
+
         [Theory]
         [InlineData("empty name")]
         [InlineData("empty password")]
