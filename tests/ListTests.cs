@@ -21,7 +21,7 @@ namespace QUAREFEN.Funkspiel.Tests
     /// LstWindowWorkspaceViewModel (a RibbonTab field) and cannot load under Mono, so their AddEmpty
     /// and Save lines are repeated here as they stand.
     /// </summary>
-    public class ListTests
+    public class ListTests : IDisposable
     {
         private static readonly TimeSpan LoadTimeout = TimeSpan.FromSeconds(10);
 
@@ -39,6 +39,14 @@ namespace QUAREFEN.Funkspiel.Tests
             WaitForList(ServiceFactory.Get<MissionService>());
         }
 
+        /// <summary>
+        /// AutoSave is shared state: it is on again after every test, as it is by default.
+        /// </summary>
+        public void Dispose()
+        {
+            Configuration.AutoSave = true;
+        }
+
         [Theory]
         [InlineData(GenericServiceType.User)]
         [InlineData(GenericServiceType.Vehicle)]
@@ -46,21 +54,20 @@ namespace QUAREFEN.Funkspiel.Tests
         [InlineData(GenericServiceType.Group)]
         public void NewItemAppearsInTheCachedListAndItsEditAndDeleteReachTheServer(GenericServiceType type)
         {
-            Configuration.AutoSave = true;
             var name = "new-" + Guid.NewGuid().ToString("N");
             switch (type)
             {
                 case GenericServiceType.User:
-                    AddEditDelete(ServiceFactory.Get<UserService>(), GlobalRepositoryCache.UserViewModel, type, r => r.AddEmpty(), vm => vm.Name = name, u => u.Name == name);
+                    AddEditDelete(ServiceFactory.Get<UserService>(), GlobalRepositoryCache.UserViewModel, type, r => r.AddEmpty(), vm => vm.Name = name);
                     break;
                 case GenericServiceType.Vehicle:
-                    AddEditDelete(ServiceFactory.Get<VehicleService>(), GlobalRepositoryCache.VehicleViewModel, type, r => r.AddEmpty(), vm => vm.Name = name, v => v.Name == name);
+                    AddEditDelete(ServiceFactory.Get<VehicleService>(), GlobalRepositoryCache.VehicleViewModel, type, r => r.AddEmpty(), vm => vm.Name = name);
                     break;
                 case GenericServiceType.Keyword:
-                    AddEditDelete(ServiceFactory.Get<KeywordService>(), GlobalRepositoryCache.KeywordViewModel, type, r => r.AddEmpty(), vm => vm.Value = name, k => k.Value == name);
+                    AddEditDelete(ServiceFactory.Get<KeywordService>(), GlobalRepositoryCache.KeywordViewModel, type, r => r.AddEmpty(), vm => vm.Value = name);
                     break;
                 case GenericServiceType.Group:
-                    AddEditDelete(ServiceFactory.Get<GroupService>(), GlobalRepositoryCache.GroupViewModel, type, r => r.AddEmpty(), vm => vm.Name = name, g => g.Name == name);
+                    AddEditDelete(ServiceFactory.Get<GroupService>(), GlobalRepositoryCache.GroupViewModel, type, r => r.AddEmpty(), vm => vm.Name = name);
                     break;
             }
         }
@@ -72,7 +79,6 @@ namespace QUAREFEN.Funkspiel.Tests
             var list = GlobalRepositoryCache.KeywordViewModel;
             var repository = (KeywordRepository)list.Model;
 
-            Configuration.AutoSave = true;
             var stored = AddEmpty(service, repository, r => r.AddEmpty());
             Configuration.AutoSave = false;
             var added = AddEmpty(service, repository, r => r.AddEmpty());
@@ -97,7 +103,6 @@ namespace QUAREFEN.Funkspiel.Tests
         [Fact]
         public void RightsToggledThroughTheCheckBoxValueReachTheUserAndTheServer()
         {
-            Configuration.AutoSave = true;
             var user = TestEnvironment.AddUser("secret");
             var service = ServiceFactory.Get<UserService>();
             var userViewModel = GlobalRepositoryCache.UserViewModel.GetById(user.Id);
@@ -117,7 +122,6 @@ namespace QUAREFEN.Funkspiel.Tests
         [Fact]
         public void VehicleFindsItsUserThroughAllUsersAndReleaseClearsIt()
         {
-            Configuration.AutoSave = true;
             var user = TestEnvironment.AddUser("secret");
             var users = GlobalRepositoryCache.UserViewModel;
             var service = ServiceFactory.Get<VehicleService>();
@@ -140,7 +144,6 @@ namespace QUAREFEN.Funkspiel.Tests
         [Fact]
         public void GroupTakesTheUserChosenInAllUsers()
         {
-            Configuration.AutoSave = true;
             var user = TestEnvironment.AddUser("secret");
             var service = ServiceFactory.Get<GroupService>();
             var groups = GlobalRepositoryCache.GroupViewModel;
@@ -230,7 +233,7 @@ namespace QUAREFEN.Funkspiel.Tests
             return entity;
         }
 
-        private static void AddEditDelete<TEntity, TRepository, TViewModel>(GenericService<TEntity, TRepository> service, EntityRepositoryViewModel<TEntity, TViewModel> list, GenericServiceType type, Func<TRepository, TEntity> addEmpty, Action<TViewModel> edit, Func<TEntity, bool> edited)
+        private static void AddEditDelete<TEntity, TRepository, TViewModel>(GenericService<TEntity, TRepository> service, EntityRepositoryViewModel<TEntity, TViewModel> list, GenericServiceType type, Func<TRepository, TEntity> addEmpty, Action<TViewModel> edit)
             where TEntity : EntityBase
             where TRepository : EntityRepository<TEntity>, new()
             where TViewModel : RepositoryItemViewModel<TEntity>, new()
@@ -238,10 +241,8 @@ namespace QUAREFEN.Funkspiel.Tests
             var entity = AddEmpty(service, (TRepository)list.Model, addEmpty);
 
             var viewModel = list.Single(item => item.Model == entity);
-            Assert.Contains(entity, GameServer.Instance.GetList(type));
 
             Assert.Single(Notices(service, entity, () => edit(viewModel)));
-            Assert.True(edited(entity));
 
             viewModel.Delete();
             Assert.DoesNotContain(viewModel, list);

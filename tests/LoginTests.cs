@@ -35,7 +35,6 @@ namespace QUAREFEN.Funkspiel.Tests
                 viewModel.Start();
 
                 Assert.True(errorShown.Wait(TimeSpan.FromSeconds(10)));
-                Thread.Sleep(200);
                 lock (states) Assert.Equal(new List<LoginState> { LoginState.Activating, LoginState.ActivationInvalid }, states);
                 Assert.Equal(Resources.ActivationInvalid, viewModel.AdornerText);
                 Assert.Equal(Resources.NotActivated, viewModel.AdornerError);

@@ -1,6 +1,5 @@
 using QUAREFEN.Funkspiel.ViewModel;
 using System.Globalization;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace QUAREFEN.Funkspiel.View
@@ -28,13 +27,6 @@ namespace QUAREFEN.Funkspiel.View
                 return;
 
             vehicle.UserId = user.Id.ToString(CultureInfo.InvariantCulture);
-        }
-
-        private void Release_Click(object sender, RoutedEventArgs e)
-        {
-            // Release is a method of the item; the ribbon's release command only reaches the
-            // current vehicle of the list.
-            (DataContext as VehicleViewModel).Release();
         }
     }
 }
