@@ -48,8 +48,9 @@ namespace QUAREFEN.Funkspiel.View
             DependencyPropertyDescriptor.FromProperty(ItemsSourceProperty, GetType()).AddValueChanged(this, 
                 OnItemsSourceChanged);
             // IsSelecting is static, so this view receives selections from every RegionView, not
-            // only its own children.
-            RegionView.IsSelecting += RegionView_IsSelecting;
+            // only its own children. It listens only while loaded, so a discarded view lets go.
+            Loaded += (sender, e) => RegionView.IsSelecting += RegionView_IsSelecting;
+            Unloaded += (sender, e) => RegionView.IsSelecting -= RegionView_IsSelecting;
 
             DataContextChanged += RegionCollectionView_DataContextChanged;
         }

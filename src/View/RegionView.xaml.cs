@@ -1,5 +1,6 @@
 using QUAREFEN.Funkspiel.ViewModel;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
 namespace QUAREFEN.Funkspiel.View
@@ -28,6 +29,36 @@ namespace QUAREFEN.Funkspiel.View
         public RegionView()
         {
             IsSelecting += RegionView_IsSelecting;
+            AddHandler(Thumb.DragDeltaEvent, new DragDeltaEventHandler(Thumb_DragDelta));
+            AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(Thumb_DragCompleted));
+        }
+
+        /// <summary>
+        /// Ein Griff eines Punktes verschiebt den Punkt, die Fläche verschiebt die ganze Region.
+        /// </summary>
+        private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            var point = (e.OriginalSource as Thumb).DataContext as RegionPointViewModel;
+            if (point != null)
+            {
+                point.AbsoluteX += e.HorizontalChange;
+                point.AbsoluteY += e.VerticalChange;
+            }
+            else
+                (DataContext as RegionViewModel).Position.Move(e.HorizontalChange, e.VerticalChange);
+        }
+
+        /// <summary>
+        /// Am Ende des Ziehens rastet der Punkt bzw. die Region an den anderen ein.
+        /// </summary>
+        private void Thumb_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            var point = (e.OriginalSource as Thumb).DataContext as RegionPointViewModel;
+            var region = DataContext as RegionViewModel;
+            if (point != null)
+                point.Snap();
+            else
+                region.Parent.Snap(region);
         }
 
         /// <summary>

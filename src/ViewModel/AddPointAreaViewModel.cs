@@ -61,7 +61,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
                 }
 
                 foreach (var newItem in e.NewItems) {
-                    this.Insert(index, new AddPointAreaViewModel(p, newItem as PointViewModel));
+                    this.Insert(index, new AddPointAreaViewModel(newItem as PointViewModel, p));
                     index++;
                 }
             }

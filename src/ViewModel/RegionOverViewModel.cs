@@ -139,6 +139,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
 			if (string.IsNullOrEmpty(data as string))
 				return;
 
+			// The stored regions replace the shown ones, so every activation shows what is stored.
+			Regions.Clear();
+
 			MemoryStream ms = new MemoryStream(Encoding.Unicode.GetBytes(data as string));
 
 			// The first Read lands on the XML declaration and the second on <Regions>. The loop
@@ -320,8 +323,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
 		}
 
 		/// <summary>
-		/// Tab must be set beforehand. Load runs on every activation and adds the stored regions to
-		/// Regions.
+		/// Tab must be set beforehand. Load runs on every activation and replaces Regions with the
+		/// stored regions.
 		/// </summary>
 		public void Activate()
 		{
