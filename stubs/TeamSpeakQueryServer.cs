@@ -146,6 +146,11 @@ namespace QUAREFEN.Stubs
                 {
                     return;
                 }
+                catch (InvalidOperationException)
+                {
+                    // Stop came between two accepts: the listener no longer listens
+                    return;
+                }
 
                 lock (sync)
                 {

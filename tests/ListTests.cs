@@ -198,11 +198,15 @@ namespace QUAREFEN.Funkspiel.Tests
             var availableSpace = GameServer.Instance.AvailableSpace;
             try
             {
+                var files = GlobalRepositoryCache.FileInfoViewModel;
+                files.Model = new FileInfoRepository { AvailableSpace = 8 * 1024 * 1024 };
+                Assert.Equal(0, files.UsedSpace);
+                Assert.Equal(8 * 1024, files.FreeSpace);
+
                 GameServer.Instance.AvailableSpace = 8 * 1024 * 1024;
                 GameServer.Instance.AddFile("file-" + Guid.NewGuid().ToString("N") + ".wav", new byte[2048]);
                 var used = GameServer.Instance.UsedSpace / 1024;
 
-                var files = GlobalRepositoryCache.FileInfoViewModel;
                 files.Model = ServiceFactory.Get<SynchronizerService>().GetFiles();
 
                 Assert.Equal(used, files.UsedSpace);

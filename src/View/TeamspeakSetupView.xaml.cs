@@ -15,11 +15,22 @@ namespace QUAREFEN.Funkspiel.View
         {
             InitializeComponent();
 
-            // The TS3 handler is attached only if the DataContext is already a
-            // TeamspeakSetupViewModel when the constructor runs.
-            if(DataContext is TeamspeakSetupViewModel)
+            DataContextChanged += TeamspeakSetupView_DataContextChanged;
+        }
+
+        /// <summary>
+        /// Once the DataContext is a TeamspeakSetupViewModel, both handlers are attached and the
+        /// passwords it holds are copied into the boxes.
+        /// </summary>
+        private void TeamspeakSetupView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (DataContext is TeamspeakSetupViewModel)
             {
-                (DataContext as TeamspeakSetupViewModel).TS3.PropertyChanged += TS3_PropertyChanged;
+                var dataContext = DataContext as TeamspeakSetupViewModel;
+                dataContext.TS2.PropertyChanged += TS2_PropertyChanged;
+                dataContext.TS3.PropertyChanged += TS3_PropertyChanged;
+                TS2Password.Password = dataContext.TS2.Password;
+                TS3Password.Password = dataContext.TS3.Password;
             }
         }
 

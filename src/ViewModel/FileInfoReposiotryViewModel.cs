@@ -12,21 +12,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
         }
 
         /// <summary>
-        /// Model values are divided by 1024 to move up one unit, e.g. 2048 gives 2. With no
-        /// entries, the used space reports the available space instead.
+        /// Model values are divided by 1024 to move up one unit, e.g. 2048 gives 2.
         /// </summary>
-        public double UsedSpace
-        {
-            get
-            {
-                if (Count == 0)
-                {
-                    return AvailableSpace;
-                }
-
-                return (Model.UsedSpace / 1024);
-            }
-        }
+        public double UsedSpace => (Model.UsedSpace / 1024);
 
         public double AvailableSpace => (Model.AvailableSpace / 1024);
 
