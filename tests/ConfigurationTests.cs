@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Reflection;
+using QUAREFEN.Funkspiel.Common;
 using QUAREFEN.Funkspiel.Model;
 using Xunit;
 
@@ -5,7 +9,7 @@ namespace QUAREFEN.Funkspiel.Tests
 {
 #pragma warning disable 612
     /// <summary>
-    /// Empties the configuration slot that Configuration and LoginConfiguration share, so the next read loads the file again.
+    /// Empties the instances of Configuration and LoginConfiguration, so the next read loads their files again.
     /// </summary>
     internal class ConfigurationFile : Configuration
     {
@@ -16,6 +20,7 @@ namespace QUAREFEN.Funkspiel.Tests
         public static void Reload()
         {
             Instance = null;
+            typeof(LoginConfiguration).GetField("_NOTUSE_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 
@@ -43,6 +48,31 @@ namespace QUAREFEN.Funkspiel.Tests
             {
                 Configuration.AutoSave = true;
             }
+        }
+
+        [Fact]
+        public void GeneralSettingsStayInCommonConfigAfterALoginSettingIsRead()
+        {
+            var skin = Guid.NewGuid().ToString("N");
+            ConfigurationFile.Reload();
+            _ = LoginConfiguration.AutoLogin;
+            Configuration.FMSSkin = skin;
+
+            ConfigurationFile.Reload();
+            Assert.Equal(skin, Configuration.FMSSkin);
+        }
+
+        [Fact]
+        public void AMalformedCommonConfigIsReplacedByTheNextSetting()
+        {
+            var skin = Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(ConfigurationBase.ApplicationData);
+            File.WriteAllText(ConfigurationBase.ApplicationData + "\\common.config", "<Configuration><DMESkin>Tablet");
+            ConfigurationFile.Reload();
+            Configuration.FMSSkin = skin;
+
+            ConfigurationFile.Reload();
+            Assert.Equal(skin, Configuration.FMSSkin);
         }
     }
 #pragma warning restore 612

@@ -27,5 +27,15 @@ namespace QUAREFEN.Funkspiel.Tests
             Assert.True(called);
             Assert.Null(MessageBoxViewModel.Instance.Message);
         }
+
+        [Fact]
+        public void AMessageShownFromTheOkCallbackStays()
+        {
+            MessageBox.Show("Löschen?", "Frage", MessageBoxIcon.Warning, () => MessageBox.Show("Gelöscht"));
+
+            MessageBoxViewModel.Instance.OkCommand.Execute(null);
+
+            Assert.Equal("Gelöscht", MessageBoxViewModel.Instance.Message.Text);
+        }
     }
 }

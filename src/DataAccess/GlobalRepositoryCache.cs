@@ -255,8 +255,8 @@ namespace QUAREFEN.Funkspiel.DataAccess
         }
 
         /// <summary>
-        /// Keeps the cached audio list in step with the file list. Only Add and Remove are handled.
-        /// Replace, Move and Reset change nothing here.
+        /// Keeps the cached audio list in step with the file list. Only Add and Remove are handled,
+        /// and only Wav files are added. Replace, Move and Reset change nothing here.
         /// </summary>
         private static void Files_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -269,9 +269,12 @@ namespace QUAREFEN.Funkspiel.DataAccess
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    foreach (var item in e.NewItems)
+                    foreach (FileInfoViewModel item in e.NewItems)
                     {
-                        AudioFilesViewModel.Add(item as FileInfoViewModel);
+                        if (item.Model.Type == FileType.Wav)
+                        {
+                            AudioFilesViewModel.Add(item);
+                        }
                     }
 
                     break;

@@ -24,9 +24,8 @@ namespace QUAREFEN.Funkspiel.Model
         {
             get
             {
-                // Created on first access. Configuration and LoginConfiguration share this one
-                // static slot. LoginConfiguration.Instance replaces it whenever it holds another
-                // type.
+                // Created on first access. LoginConfiguration keeps its own instance, so this one
+                // always reads and writes common.config.
                 if (_NOTUSE_Instance == null)
                 {
                     _NOTUSE_Instance = new Configuration();
@@ -67,12 +66,17 @@ namespace QUAREFEN.Funkspiel.Model
             {
                 if (_NOTUSE_ConfigurationFile == null)
                 {
-                    // Loaded only once, on first access. A missing file gives an empty document.
+                    // Loaded only once, on first access. A missing file gives an empty document; a
+                    // malformed one keeps what was read before the error, and the next save replaces it.
                     _NOTUSE_ConfigurationFile = new XmlDocument();
 
                     if (File.Exists(this.SavePath))
                     {
-                        _NOTUSE_ConfigurationFile.Load(this.SavePath);
+                        try
+                        {
+                            _NOTUSE_ConfigurationFile.Load(this.SavePath);
+                        }
+                        catch (XmlException) { }
                     }
 
                     // A document whose first node is not the Configuration element is cleared
@@ -397,16 +401,21 @@ namespace QUAREFEN.Funkspiel.Model
         {
             get
             {
-                // This is also true when the slot still holds a plain Configuration, and that
-                // instance is then replaced.
-                if (Configuration.Instance as LoginConfiguration == null)
+                // Kept apart from Configuration.Instance, so the general settings stay in
+                // common.config.
+                if (_NOTUSE_Instance == null)
                 {
-                    Configuration.Instance = new LoginConfiguration();
+                    _NOTUSE_Instance = new LoginConfiguration();
                 }
 
-                return Configuration.Instance as LoginConfiguration;
+                return _NOTUSE_Instance;
             }
         }
+
+        /// <summary>
+        /// Die Singleton-Instanz dieser Konfiguration
+        /// </summary>
+        private static LoginConfiguration _NOTUSE_Instance;
 
         /// <summary>
         /// Gibt die Benutztdaten des letzen Anmeldenvorgang an

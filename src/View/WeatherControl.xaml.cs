@@ -63,7 +63,7 @@ namespace QUAREFEN.Funkspiel.View
         #endregion
 
         #region Felder
-        public static readonly DependencyProperty DayProperty = DependencyProperty.Register("Day", typeof(int), typeof(WeatherControlViewModel));
+        public static readonly DependencyProperty DayProperty = DependencyProperty.Register("Day", typeof(int), typeof(WeatherControl));
 
         #endregion
 

@@ -36,7 +36,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
             else if(value is FileInfoViewModel)
                 base.Insert(index, new AudioFileViewModel(value as FileInfoViewModel));
             else
-                throw new ArgumentException("value", "invalid type");
+                throw new ArgumentException("invalid type", "value");
         }
 
         #endregion

@@ -114,10 +114,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
             }
             else if(e.Value.Action == NotifyCollectionChangedAction.Reset)
             {
-                GlobalDispatcher.InvokeIfRequired(this.Items.Clear);
-                // The mapping is cleared on the calling thread, while Items is cleared through the
-                // dispatcher.
-                this.itemsMapping.Clear();
+                // The mapping is cleared with Items through the dispatcher, so both stay in step.
+                GlobalDispatcher.InvokeIfRequired(() => { this.Items.Clear(); this.itemsMapping.Clear(); });
             }
         }
 

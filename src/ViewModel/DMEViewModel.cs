@@ -74,7 +74,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
             index = MessageList.Count - 1;
             Message = e.Value;
 
-            Sound.Play();
+            // Sound is null until the background Initialize has looked it up.
+            Sound?.Play();
         }
 
         public void WaitForClose()
@@ -93,9 +94,13 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
         protected virtual void Dispose(bool disposing)
         {
-            // Sound stays null until Initialize assigns it, hence the null-conditional call.
+            // Sound stays null until Initialize assigns it, hence the null-conditional call. Later
+            // messages no longer reach this view model.
             if (disposing)
+            {
+                ServiceFactory.Get<MessageService>().NewMessage -= MessageService_NewMessage;
                 Sound?.Dispose();
+            }
         }
     }
 }

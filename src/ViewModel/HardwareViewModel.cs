@@ -163,8 +163,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
                 OnPropertyChanged("Workspace");
 
                 // Stores the name, not the object. The constructor matches it back against Skins
-                // by name.
-                Configuration.DMESkin = value.Name;
+                // by name. Without a skin, an empty name is stored.
+                Configuration.DMESkin = value?.Name;
             }
         }
         private Skin _NOTUSE_SelectedSkin = null;
@@ -334,9 +334,11 @@ namespace QUAREFEN.Funkspiel.ViewModel
         {
             base.OnClosed();
 
-            // Closing the window runs ownWindow_Closed, which also resets ShowInOwnWindow.
+            // The window is closed without ownWindow_Closed, so the stored ShowInOwnWindow stays
+            // for the next start.
             if (ownWindow!=null)
             {
+                ownWindow.Closed -= ownWindow_Closed;
                 ownWindow.Close();
             }
         }
@@ -481,7 +483,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
                 OnPropertyChanged("SelectedSkin");
                 OnPropertyChanged("Workspace");
 
-                Configuration.FMSSkin = value.Name;
+                Configuration.FMSSkin = value?.Name;
             }
         }
         private Skin _NOTUSE_SelectedSkin = null;
@@ -638,6 +640,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
             if (ownWindow != null)
             {
+                ownWindow.Closed -= ownWindow_Closed;
                 ownWindow.Close();
             }
         }

@@ -59,10 +59,11 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
         private void Ok()
         {
-            // The callback runs first and the box is hidden afterwards, so a box shown from within
-            // the callback is cleared by the next line.
-            if (Message.OkCommand != null) Message.OkCommand();
+            // The box is hidden before the callback runs, so a box shown from within the callback
+            // stays.
+            var message = Message;
             Message = null;
+            if (message.OkCommand != null) message.OkCommand();
         }
 
         public static void Show(MessageBox message)

@@ -534,8 +534,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
 			// interval, divided by bottle size. Example: 60 per minute, size 6, 1000 ms gives
 			// 60/60/1000 × 1000 / 6 ≈ 0.167 per tick.
 			var cons = ((consPM / 60d) / 1000d) * timer.Interval / BottleSize;
-			Filling = Filling - cons;
+			// Consumption is set first, because the Filling setter announces it.
 			Consumption = consPM;
+			Filling = Filling - cons;
 		}
 		#endregion
 	}

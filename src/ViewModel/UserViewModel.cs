@@ -448,9 +448,10 @@ namespace QUAREFEN.Funkspiel.ViewModel
             object sender,
             NotifyCollectionChangedEventArgs e)
         {
-            // Any add, remove or reset of Rights re-raises Rights, including changes not made
-            // through the Rights setter.
-            this.OnPropertyChanged(propertyName: nameof(this.Rights));
+            // Any add, remove or reset of Rights re-raises every property, including changes not
+            // made through the Rights setter, since the right symbols and the delete button follow
+            // the rights.
+            this.OnPropertyChanged(propertyName: string.Empty);
         }
 
         /// <summary>

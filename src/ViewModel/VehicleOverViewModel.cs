@@ -124,8 +124,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
             this.actionGroup.Items.Add(newButton);
 
-            // The button is kept in a field so VehicleListOnCollectionChanged can switch IsEnabled
-            // directly.
+            // The button is kept in a field so VehicleListOnCollectionChanged and
+            // OnCollectionViewCurrentChanged can switch IsEnabled directly.
             this.releaseButton = new RibbonButton
             {
                 Label = "Freigeben",
@@ -166,6 +166,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
         /// <param name="eventArgs">The <see cref="EventArgs" /> instance containing the event data.</param>
         private void OnCollectionViewCurrentChanged(object sender, EventArgs eventArgs)
         {
+            this.releaseButton.IsEnabled = this.VehicleList.Current != null && this.VehicleList.Count > 0;
             this.ReleaseVehicleCommand.RefreshCanExecute();
         }
 

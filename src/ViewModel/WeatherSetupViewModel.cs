@@ -223,8 +223,10 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
             WeatherService service = ServiceFactory.Get<WeatherService>();
 
-            // Exactly one of the three flags is set true from the stored mode. Any mode other than
-            // Local or Custom shows as automatic. The place is only read back in Local mode.
+            // All three flags are cleared, then exactly one is set true from the stored mode. Any
+            // mode other than Local or Custom shows as automatic. The place is only read back in
+            // Local mode.
+            IsAutomatic = IsLocal = IsCustom = false;
             switch(service.GetMode())
             {
                 case WeatherMode.Local:

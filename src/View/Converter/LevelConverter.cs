@@ -23,8 +23,8 @@ namespace QUAREFEN.Funkspiel.View.Converter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Always hands back the parameter, whatever value comes from the target.
-            return parameter;
+            // Only the checked button hands back its parameter; an unchecked one leaves the level.
+            return true.Equals(value) ? parameter : Binding.DoNothing;
         }
 
         #endregion
