@@ -22,7 +22,9 @@ namespace QUAREFEN.Funkspiel.View
         /// Dependency Property für die ItemSource der RegionCollectionView.
         /// </summary>
         public static DependencyProperty ItemsSourceProperty = DependencyProperty.RegisterAttached("ItemsSource",
-            typeof(IList<RegionViewModel>), typeof(RegionCollectionView));
+            typeof(IList<RegionViewModel>), typeof(RegionCollectionView),
+            new PropertyMetadata((d, e) =>
+                (d as RegionCollectionView).OnItemsSourceChanged(e.OldValue as INotifyCollectionChanged)));
 
         #region Properties
 
@@ -43,10 +45,6 @@ namespace QUAREFEN.Funkspiel.View
         public RegionCollectionView()
         {
             InitializeComponent();
-            // ItemsSource has no change callback, so its changes are observed through the
-            // descriptor.
-            DependencyPropertyDescriptor.FromProperty(ItemsSourceProperty, GetType()).AddValueChanged(this, 
-                OnItemsSourceChanged);
             // IsSelecting is static, so this view receives selections from every RegionView, not
             // only its own children. It listens only while loaded, so a discarded view lets go.
             Loaded += (sender, e) => RegionView.IsSelecting += RegionView_IsSelecting;
@@ -68,10 +66,15 @@ namespace QUAREFEN.Funkspiel.View
         /// <summary>
         /// Wird beim Ändern der ItemSource ausgeführt.
         /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void OnItemsSourceChanged(object sender, System.EventArgs e)
+        /// <param name="oldItems">Die bisherige ItemSource</param>
+        private void OnItemsSourceChanged(INotifyCollectionChanged oldItems)
         {
+            // The regions of the previous list leave the canvas, and its changes are no longer
+            // followed.
+            if (oldItems != null)
+                oldItems.CollectionChanged -= ItemsSource_CollectionChanged;
+            Canvas.Children.Clear();
+
             // A list that does not raise CollectionChanged is ignored entirely, and none of its
             // regions are shown.
             if (!(ItemsSource is INotifyCollectionChanged))
