@@ -93,8 +93,8 @@ namespace QUAREFEN.Funkspiel.View
         /// <param name="e"></param>
         private void ItemsSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add and Remove are mirrored on the canvas. Replace, Move and Reset leave it
-            // unchanged.
+            // Add and Remove are mirrored on the canvas, and Reset (e.g. Clear) shows the list anew.
+            // Replace and Move leave it unchanged.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -102,6 +102,10 @@ namespace QUAREFEN.Funkspiel.View
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     RemoveItems(e.OldItems);
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    Canvas.Children.Clear();
+                    InsertItems(ItemsSource as IList);
                     break;
             }
         }
