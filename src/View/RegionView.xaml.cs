@@ -12,8 +12,8 @@ namespace QUAREFEN.Funkspiel.View
     {
         public delegate void IsSelectingEventhandler(RegionViewModel region);
         /// <summary>
-        /// Every RegionView subscribes to this static event in its constructor, so raising it
-        /// reaches all instances.
+        /// Every RegionView subscribes to this static event while it is loaded, so raising it
+        /// reaches all instances on a shown map.
         /// </summary>
         public static event IsSelectingEventhandler IsSelecting;
 
@@ -28,7 +28,9 @@ namespace QUAREFEN.Funkspiel.View
         /// </summary>
         public RegionView()
         {
-            IsSelecting += RegionView_IsSelecting;
+            // Only while loaded, so a view removed from the canvas lets go of the static event.
+            Loaded += (sender, e) => IsSelecting += RegionView_IsSelecting;
+            Unloaded += (sender, e) => IsSelecting -= RegionView_IsSelecting;
             AddHandler(Thumb.DragDeltaEvent, new DragDeltaEventHandler(Thumb_DragDelta));
             AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(Thumb_DragCompleted));
         }
