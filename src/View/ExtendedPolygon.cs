@@ -17,7 +17,9 @@ namespace QUAREFEN.Funkspiel.View
         /// Das Dependency-Property für die Points
         /// </summary>
         public static DependencyProperty PointsProperty = DependencyProperty.RegisterAttached("Points",
-            typeof(PointCollectionViewModel), typeof(ExtendedPolygon));
+            typeof(PointCollectionViewModel), typeof(ExtendedPolygon),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, (d, e) =>
+                (d as ExtendedPolygon).OnPointsChanged(e.OldValue as PointCollectionViewModel)));
 
         #region Properties
 
@@ -33,23 +35,26 @@ namespace QUAREFEN.Funkspiel.View
         #endregion
 
         /// <summary>
-        /// Initialisiert die ExtendedPolygon-Komponente und aboniert die Points-Änderungen. 
+        /// Initialisiert die ExtendedPolygon-Komponente. Die Points-Änderungen meldet der Callback
+        /// des PointsProperty, der das Polygon nicht festhält, und neu gezeichnet wird nach jeder.
         /// </summary>
         public ExtendedPolygon()
         {
-            // Points is registered without a change callback, so changes to it are observed
-            // through the property descriptor instead.
-            DependencyPropertyDescriptor.FromProperty(PointsProperty, GetType()).AddValueChanged(this,
-                OnPointsChanged);
         }
 
         /// <summary>
         /// Wird beim Ändern der Points-Eigenschaft ausgeführt.
         /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void OnPointsChanged(object sender, System.EventArgs e)
+        /// <param name="oldPoints">Die bisherigen Points</param>
+        private void OnPointsChanged(PointCollectionViewModel oldPoints)
         {
+            // The previous collection and its points no longer redraw this polygon.
+            if (oldPoints != null)
+            {
+                oldPoints.CollectionChanged -= Points_CollectionChanged;
+                RemovePoints(oldPoints);
+            }
+
             // With no collection there is nothing to subscribe to, and DefiningGeometry returns an
             // empty geometry.
             if (Points == null)
