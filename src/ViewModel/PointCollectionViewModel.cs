@@ -183,8 +183,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
 		/// </summary>
 		private void ReCalcPosition()
 		{
-			// Poisition darf nicht geändert werden.
-			if (_ignorePositionChange || !CanReCalcPosition)
+			// Poisition darf nicht geändert werden. Without points there is no minimum to shift
+			// by, and Position stays as it is.
+			if (_ignorePositionChange || !CanReCalcPosition || this.Count == 0)
 				return;
 
 			// Points (20,30), (120,30), (20,130) give x=20, y=30. They become (0,0), (100,0),
