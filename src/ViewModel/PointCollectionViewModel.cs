@@ -245,9 +245,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
 		private void ReCalcSize()
 		{
 			// Size is the largest coordinate, which equals the extent only while the points start
-			// at 0. In the example above Size is (100,100).
-			double maxX = int.MinValue;
-			double maxY = int.MinValue;
+			// at 0. In the example above Size is (100,100). Without points Size is (0,0).
+			double maxX = this.Count == 0 ? 0 : int.MinValue;
+			double maxY = this.Count == 0 ? 0 : int.MinValue;
 
 			foreach (PointViewModel p in this)
 			{
