@@ -149,6 +149,10 @@ namespace QUAREFEN.Funkspiel.ViewModel
 			e.PropertyChanged -= new PropertyChangedEventHandler(Item_PropertyChanged);
 			// Clear the Parent
 			e.Parent = null;
+
+			// The remaining points give Position and Size anew, in the order of Item_PropertyChanged.
+			ReCalcPosition();
+			ReCalcSize();
 		}
 
 		#endregion
