@@ -51,8 +51,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
 				// Assign value
 				_NOTUSE_Model = value;
 
-				// Initialize
-				Model_Changed(null, null);
+				// Initialize; a null model has nothing to sync.
+				if (value != null)
+					Model_Changed(null, null);
 
 				if (value != null)
 					value.Changed += Model_Changed;
