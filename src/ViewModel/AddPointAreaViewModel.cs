@@ -95,11 +95,13 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
         /// <summary>
         /// Closes the gap left by the removed area. Removing the first or last area relinks the
-        /// last area's end to the first area's start.
+        /// last area's end to the first area's start. The removed area lets go of its points.
         /// </summary>
         protected override void RemoveItem(int index)
         {
             this[index].Parent = null;
+            this[index].P1 = null;
+            this[index].P2 = null;
             base.RemoveItem(index);
 
             if (this.Count == 0)
