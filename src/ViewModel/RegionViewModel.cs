@@ -263,13 +263,16 @@ namespace QUAREFEN.Funkspiel.ViewModel
 		#endregion
 
 		#region public ListCollectionView FilteredWarnings
+		ListCollectionView _NOTUSE_FilteredWarnings = null;
 		public ListCollectionView FilteredWarnings
 		{
 			get
 			{
-				// GetDefaultView returns the single view shared by every user of Warnings; each
-				// read replaces its filter with this region's Id.
-				var warnings = CollectionViewSource.GetDefaultView(Warnings) as ListCollectionView;
+				// Each region has its own view over Warnings, so other regions' filters do not
+				// change it; each read sets its filter to this region's current Id.
+				if (_NOTUSE_FilteredWarnings == null)
+					_NOTUSE_FilteredWarnings = new ListCollectionView(Warnings);
+				var warnings = _NOTUSE_FilteredWarnings;
 				warnings.Filter = warning => (warning as WarningViewModel).Model.Region == Id;
 				return warnings;
 			}
