@@ -218,10 +218,10 @@ namespace QUAREFEN.Funkspiel.ViewModel
 		#region public RegionViewModel(Region model) : base(model)
 		public RegionViewModel(Region model) : base(model)
 		{
-			// All regions share the one cached warning repository and subscribe to it, so
-			// WarningText refreshes on any change.
+			// All regions share the one cached warning repository and subscribe to it weakly, so
+			// WarningText refreshes on any change and a discarded region can still be collected.
 			Warnings = GlobalRepositoryCache.WarningViewModel;
-			Warnings.CollectionChanged += Warnings_CollectionChanged;
+			CollectionChangedEventManager.AddHandler(Warnings, Warnings_CollectionChanged);
 			// Every new region writes a WarningState of 0 into the model, replacing whatever state
 			// the passed model carried.
 			State = new WarningState(0);
@@ -269,11 +269,13 @@ namespace QUAREFEN.Funkspiel.ViewModel
 			get
 			{
 				// Each region has its own view over Warnings, so other regions' filters do not
-				// change it; each read sets its filter to this region's current Id.
+				// change it; each read sets its filter to this region's current Id. The filter holds
+				// the Id, not the region, since the repository holds the view.
 				if (_NOTUSE_FilteredWarnings == null)
 					_NOTUSE_FilteredWarnings = new ListCollectionView(Warnings);
 				var warnings = _NOTUSE_FilteredWarnings;
-				warnings.Filter = warning => (warning as WarningViewModel).Model.Region == Id;
+				var id = Id;
+				warnings.Filter = warning => (warning as WarningViewModel).Model.Region == id;
 				return warnings;
 			}
 		}
