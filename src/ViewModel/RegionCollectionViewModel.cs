@@ -467,6 +467,13 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
 		protected override void ClearItems()
 		{
+			// Detach every region as RemoveItem does for one.
+			foreach (RegionViewModel region in this)
+			{
+				region.Parent = null;
+				region.Maximum.PropertyChanged -= new PropertyChangedEventHandler(Maximum_PropertyChanged);
+			}
+
 			base.ClearItems();
 
 			Model.Clear();
