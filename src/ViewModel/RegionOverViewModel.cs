@@ -295,6 +295,7 @@ namespace QUAREFEN.Funkspiel.ViewModel
 			deleteButton.Label = "Region löschen";
 			deleteButton.LargeImageSource = new BitmapImage(new Uri("pack://application:,,,/brariZo;component/Resources/Images/delete_big.png"));
 			deleteButton.Command = Regions.DeleteCommand;
+			deleteButton.IsEnabled = IsEditable;
 
 			RibbonButton loadTemplateButton = new RibbonButton();
 			loadTemplateButton.Label = "Vorlage laden";
