@@ -312,7 +312,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
 
         /// <summary>
         /// Reads the configured map and subscribes to its changes only while MapUri is still empty.
-        /// Later activations keep the current value.
+        /// Later activations keep the current value, and each one shows the map again, since
+        /// Deactivate cleared the frame.
         /// </summary>
         public void Load()
         {
@@ -323,9 +324,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
                 MapUri = Service.Get("MapUri");
 
                 Service.AddNotification("MapUri", new ConfigurationService.ChangedEventHandler(ConfigurationChanged));
-
-                Refresh();
             }
+
+            Refresh();
 
             ShowLoadingText = Visibility.Collapsed;
         }
