@@ -311,9 +311,9 @@ namespace QUAREFEN.Funkspiel.ViewModel
         }
 
         /// <summary>
-        /// Reads the configured map and subscribes to its changes only while MapUri is still empty.
-        /// Later activations keep the current value, and each one shows the map again, since
-        /// Deactivate cleared the frame.
+        /// Reads the configured map only while MapUri is still empty, and subscribes to its changes
+        /// on the first such read. Later activations keep the current value, and each one shows the
+        /// map again, since Deactivate cleared the frame.
         /// </summary>
         public void Load()
         {
@@ -323,7 +323,10 @@ namespace QUAREFEN.Funkspiel.ViewModel
             {
                 MapUri = Service.Get("MapUri");
 
-                Service.AddNotification("MapUri", new ConfigurationService.ChangedEventHandler(ConfigurationChanged));
+                // A value cleared by a notice empties MapUri again, but adds no further handler.
+                if (!notificationAdded)
+                    Service.AddNotification("MapUri", new ConfigurationService.ChangedEventHandler(ConfigurationChanged));
+                notificationAdded = true;
             }
 
             Refresh();
@@ -342,6 +345,11 @@ namespace QUAREFEN.Funkspiel.ViewModel
         private RibbonGroup actionGroup;
 
         private RibbonGroup optionGroup;
+
+        /// <summary>
+        /// Set once Load has subscribed to changes of "MapUri".
+        /// </summary>
+        private bool notificationAdded;
 
         public RibbonView RibbonView
         {
