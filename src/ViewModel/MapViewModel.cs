@@ -427,11 +427,11 @@ namespace QUAREFEN.Funkspiel.ViewModel
                 {
                     try
                     {
-                        // Only IOException is caught. Other failures while creating the image
-                        // propagate.
+                        // An unreadable file and an unsupported or corrupt image format all show
+                        // the load error.
                         Image = new BitmapImage(uri);
                     }
-                    catch (IOException)
+                    catch (Exception e) when (e is IOException || e is NotSupportedException || e is FileFormatException)
                     {
                         ErrorText = Resources.MapIOException;
                     }
