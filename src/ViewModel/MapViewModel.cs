@@ -430,6 +430,8 @@ namespace QUAREFEN.Funkspiel.ViewModel
                         // An unreadable file and an unsupported or corrupt image format all show
                         // the load error.
                         Image = new BitmapImage(uri);
+                        // A loaded map clears the error of an earlier attempt.
+                        ErrorText = null;
                     }
                     catch (Exception e) when (e is IOException || e is NotSupportedException || e is FileFormatException)
                     {
